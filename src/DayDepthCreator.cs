@@ -1,4 +1,4 @@
-using AsbSaubReport.Model;
+using AlvotoSaubReport.Model;
 using DrateZa.Chart;
 using iText.Kernel.Font;
 using iText.Kernel.Geom;

@@ -6,7 +6,7 @@ namespace DrateZa
         /// Rounds the value down to a twentieth of the power of ten just above |val|, or up with
         /// ceil. For example, 37 gives 35, and 40 with ceil.
         /// </summary>
-        public static double NiceNumber(double val, bool ceil = false)
+        public static double NiceNumber(this double val, bool ceil = false)
         {
             if (val == 0) return val;
             var valAbs = val;

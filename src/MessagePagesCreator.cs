@@ -1,4 +1,4 @@
-using AsbSaubReport.Model;
+using AlvotoSaubReport.Model;
 using iText.Kernel.Geom;
 using iText.Layout;
 using iText.Layout.Element;
