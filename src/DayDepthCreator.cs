@@ -64,9 +64,9 @@ namespace DrateZa
                 Color = new iText.Kernel.Colors.DeviceRgb(0, 0, 0),
             }}
             };
-            // Time per vertical grid column. For example, a 40-hour span over 20 columns gives 2
-            // hours per column.
-            var norm = (end - begin) / commonGrid.VCount;
+            // The whole span, which Area fits to the rectangle's whole height, as Chart does with a
+            // page's time.
+            var norm = end - begin;
             area.Draw(canvas, chartRectangle, begin, norm, queryFiltered);
         }
 

@@ -22,8 +22,8 @@ using Rectangle = iText.Kernel.Geom.Rectangle;
 namespace DrateZa
 {
     /// <summary>
-    /// Builds the PDF report: a title page, then the event log if WithEvents, then the charts if
-    /// WithCharts, all in one A4 document.
+    /// Builds the PDF report: a title page, then the event log if WithEvents, then the well depth
+    /// page and the charts if WithCharts, all in one A4 document.
     /// </summary>
     public class PdfReprotGenerator : IReportGenerator
     {
@@ -167,6 +167,8 @@ namespace DrateZa
             if (WithCharts)
             {
                 OnProgressInvoke(50, "Формируется страница графиков.");
+                dayDepthCreator.AddPages(document);
+                document.Add(new AreaBreak(AreaBreakType.NEXT_PAGE));
                 chartPagesCreator.AddPages(document);
             }
 
@@ -211,7 +213,7 @@ namespace DrateZa
         public int GetPagesCount()
         {
             var result = 1;
-            if (WithCharts) result += chartPagesCreator.GetPagesCount();
+            if (WithCharts) result += dayDepthCreator.GetPagesCount() + chartPagesCreator.GetPagesCount();
             if (WithEvents) result += messagePagesCreator.GetPagesCount();
             return result;
         }
