@@ -19,7 +19,7 @@ namespace DrateZa
                 while (f / f1 > 1.0) f1 *= 10.0;
             }
             else
-            while (f / f1 < 1.0) f1 /= 10.0;
+            while (f / f1 <= 0.1) f1 /= 10.0;
             // Makes the rounding step 1/20 of that power of ten. For 37 the power is 100, so the
             // step is 5.
             f1 /= 20;
