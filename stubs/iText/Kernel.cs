@@ -1,6 +1,5 @@
 // Stand-in for iText 7 (not served by NuGet here): geometry, colours, fonts, images and events,
 // only the members that src/ calls, handing the work on to iTextSharp.LGPLv2.Core.
-using System;
 using System.Text;
 using iTextSharp.text.pdf;
 
