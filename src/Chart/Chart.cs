@@ -46,8 +46,8 @@ namespace DrateZa.Chart
         // draws current page content, return false when draw stop
         public bool Draw(PdfCanvas canvas, DateTime begin, TimeSpan step)
         {
-            // Returns false for an empty slice or a failed read, which tells the caller to stop
-            // adding pages.
+            // Returns false for an empty slice, which tells the caller to add no page for it. A
+            // failed read throws to the caller.
             var data = GetSparedData(begin, step);
             if (data == null || !data.Any())
                 return false;
@@ -164,22 +164,15 @@ namespace DrateZa.Chart
 
         private IEnumerable<DataSaubReport> GetSparedData(DateTime begin, TimeSpan step)
         {
-            try
-            {
-                var items = dataSource.GetDataSaubItems(begin, begin + step);
-                var count = items.Count();
-                // Thins the data to about 1024 points. For example, 3000 rows gives a ratio of 3,
-                // which keeps rows whose Id is divisible by 3.
-                var ratio = (int)Math.Ceiling(count * 1.0 / 1024);
-                if (ratio > 1)
-                    items = items.Where(i => i.Id % ratio == 0);
+            var items = dataSource.GetDataSaubItems(begin, begin + step);
+            var count = items.Count();
+            // Thins the data to about 1024 points. For example, 3000 rows gives a ratio of 3,
+            // which keeps rows whose Id is divisible by 3.
+            var ratio = (int)Math.Ceiling(count * 1.0 / 1024);
+            if (ratio > 1)
+                items = items.Where(i => i.Id % ratio == 0);
 
-                return items.ToList();
-            }
-            catch 
-            {
-            }
-            return null;
+            return items.ToList();
         }
     }
 }

@@ -20,6 +20,8 @@ namespace DrateZa.Tests
             public readonly List<DataSaubReport> Data = new List<DataSaubReport>();
             public readonly List<MessageReport> Messages = new List<MessageReport>();
             public string Cluster = "12";
+            /// <summary>A read of the rows up to this time fails, as on a lost connection.</summary>
+            public DateTime? LostAt;
 
             public WellInfoReport GetWellInfo() => new WellInfoReport
             {
@@ -28,7 +30,7 @@ namespace DrateZa.Tests
             };
 
             public IEnumerable<DataSaubReport> GetDataSaubItems(DateTime begin, DateTime end) =>
-                Data.Where(d => d.Date >= begin && d.Date < end);
+                end == LostAt ? throw new IOException("Connection lost") : Data.Where(d => d.Date >= begin && d.Date < end);
 
             public IEnumerable<MessageReport> GetMessages(DateTime begin, DateTime end) =>
                 Messages.Where(m => m.Date >= begin && m.Date < end);
@@ -142,6 +144,10 @@ namespace DrateZa.Tests
 
             Assert.Equal(4, pdf.NumberOfPages);
             Assert.Contains("c 02.03.24 00:08 по 02.03.24 01:12", pdf.GetPage(4).Text);
+
+            // A slice whose read fails fails the report, not just that page.
+            source.LostAt = T0.AddMinutes(128);
+            Assert.Throws<IOException>(() => Make(Generator(source, true, false)));
         }
 
         [Fact]
