@@ -73,8 +73,8 @@ namespace DrateZa.Example
 
         public AnalyzeResult Analyze() => new AnalyzeResult
         {
-            MinDate = file.Data.Min(d => d.Date),
-            MaxDate = file.Data.Max(d => d.Date),
+            MinDate = file.Data.Select(d => d.Date).DefaultIfEmpty().Min(),
+            MaxDate = file.Data.Select(d => d.Date).DefaultIfEmpty().Max(),
         };
     }
 }

@@ -31,6 +31,11 @@ namespace DrateZa
             DateTime begin = DateTime.MinValue, end = DateTime.MaxValue;
             var query = dataSource.GetDataSaubItems(begin, end).OrderBy(i => i.Id);
             var totalCount = query.Count();
+            // With no data the page is left empty.
+            if (totalCount == 0)
+            {
+                return;
+            }
             // This is the keep-every-Nth factor. For example, 10000 items gives a ratio of 5, so
             // about 2000 points are kept.
             int ratio = (int)Math.Ceiling(1.0 * totalCount / 2048);

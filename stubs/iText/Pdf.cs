@@ -166,6 +166,8 @@ namespace iText.Kernel.Pdf.Action
 
         internal iTextSharp.text.pdf.PdfAction ToPdf()
         {
+            // iTextSharp drops a page with nothing on it; the page that a bookmark points to stays.
+            destination.Page.Document.Writer.PageEmpty = false;
             var target = new iTextSharp.text.pdf.PdfDestination(iTextSharp.text.pdf.PdfDestination.FITH, destination.Top);
             return iTextSharp.text.pdf.PdfAction.GotoLocalPage(destination.Page.Number, target, destination.Page.Document.Writer);
         }

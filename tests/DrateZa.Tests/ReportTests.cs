@@ -36,7 +36,7 @@ namespace DrateZa.Tests
                 Messages.Where(m => m.Date >= begin && m.Date < end);
 
             public AnalyzeResult Analyze() =>
-                new AnalyzeResult { MinDate = Data.Min(d => d.Date), MaxDate = Data.Max(d => d.Date) };
+                new AnalyzeResult { MinDate = Data.Select(d => d.Date).DefaultIfEmpty().Min(), MaxDate = Data.Select(d => d.Date).DefaultIfEmpty().Max() };
 
             /// <summary>A row a minute from T0 + from minutes, the depth rising by 1 a row.</summary>
             public Source AddRows(int from, int count)
@@ -160,6 +160,10 @@ namespace DrateZa.Tests
             var points = line.SelectMany(s => s.Commands).OfType<PdfSubpath.Line>().Select(l => l.To).ToList();
             Assert.InRange(points[points.Count / 2].Y, 842 * 0.4, 842 * 0.6);
             Assert.DoesNotContain("Раздел", pdf.GetPage(2).Text);
+
+            // With no data at all the page is left empty.
+            using var empty = Make(Generator(new Source(), true, false));
+            Assert.Contains("Графики", Titles(Bookmarks(empty)));
         }
 
         [Fact]
