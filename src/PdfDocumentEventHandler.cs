@@ -8,15 +8,15 @@ using System;
 namespace DrateZa
 {
     /// <summary>
-    /// Reports progress as pages are added. The fraction is the page count divided by the expected
-    /// total.
+    /// Reports progress as pages are added, on the generator's 0-100 scale: the page count divided
+    /// by the expected total, times 100.
     /// </summary>
     internal class PdfDocumentEventHandler : IEventHandler
     {
         private readonly Action<float, string> onProgress;
 
         /// <summary>
-        /// The fraction can go above 1 when more pages exist than this expected total.
+        /// The progress can go above 100 when more pages exist than this expected total.
         /// </summary>
         public int TotalPagesCount { get; set; } = 50;
 
@@ -29,7 +29,7 @@ namespace DrateZa
         {
             var docEvent = (iText.Kernel.Events.PdfDocumentEvent)currentEvent;
             var pagesCount = docEvent.GetDocument().GetNumberOfPages();
-            onProgress?.Invoke((1.0f * pagesCount / TotalPagesCount), $"стр. {pagesCount}.");
+            onProgress?.Invoke((100.0f * pagesCount / TotalPagesCount), $"стр. {pagesCount}.");
         }
     }
 }
