@@ -229,7 +229,7 @@ namespace DrateZa
             if (File.Exists(localOrder)) return File.ReadAllBytes(localOrder);
 
             var rscName = "DrateZa.Resources." + resName;
-            var stream = assembly.GetManifestResourceStream(rscName);
+            using var stream = assembly.GetManifestResourceStream(rscName);
             // Missing in both places throws ArgumentException that names the resource.
             if (stream == null) throw new ArgumentException("dll doesn't contain \"" + resName + "\" in embedded resources", nameof(resName));
             var bytes = new byte[stream.Length];
