@@ -111,9 +111,7 @@ namespace DrateZa
                 // slice is drawn onto the same page.
                 if (chart.Draw(canvas, stepBegin, TimePerPage))
                 {
-                    // Only the day-of-month is compared. Two different dates with the same day
-                    // number would not start a new bookmark.
-                    if (lastOutlineDay.Day != begin.Day)
+                    if (lastOutlineDay.Date != begin.Date)
                     {
                         lastOutlineDay = begin;
                         MakeBookmarkOnCurrentPage(begin.ToString("dd.MM.yyyy"), document, outline);

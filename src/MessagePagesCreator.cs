@@ -77,7 +77,7 @@ namespace DrateZa
                     table.AddCell(cellTime);
                     table.AddCell(cellBody);
                     table.AddCell(cellFrom);
-                    if (lastOutlineDay.Day != date.Day)
+                    if (lastOutlineDay.Date != date.Date)
                     {
                         lastOutlineDay = date;
                         MakeBookmarkOnCurrentPage(date.ToString("dd.MM.yyyy"), document, outline);
