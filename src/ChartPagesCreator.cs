@@ -8,6 +8,7 @@ using iText.Layout.Element;
 using iText.Layout.Properties;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace DrateZa
 {
@@ -119,8 +120,8 @@ namespace DrateZa
                     AddHeader(document, $" c {begin:dd.MM.yy HH:mm} по {end:dd.MM.yy HH:mm}");
                     AddFooter(document, $"{document.GetPdfDocument().GetNumberOfPages()}", TextAlignment.RIGHT);
 
-                    // No break after the last slice, so no empty trailing page is created.
-                    if (stepBegin + TimePerPage < End)
+                    // No break when no later slice has data, so no empty trailing page is created.
+                    if (stepBegin + TimePerPage < End && dataSource.GetDataSaubItems(stepBegin + TimePerPage, End).Any())
                     {
                         document.Add(new AreaBreak(AreaBreakType.NEXT_PAGE));
                     }
