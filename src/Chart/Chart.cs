@@ -49,7 +49,7 @@ namespace DrateZa.Chart
             // Returns false for an empty slice, which tells the caller to add no page for it. A
             // failed read throws to the caller.
             var data = GetSparedData(begin, step);
-            if (data == null || !data.Any())
+            if (!data.Any())
                 return false;
 
             drawArea = canvas.GetDocument().GetDefaultPageSize();
