@@ -39,8 +39,8 @@ namespace DrateZa
             // A 15pt-high strip starting 30pt below the top of the page.
             var layoutRectangle = new Rectangle(40, pageSize.GetBottom() + pageSize.GetHeight() - 30, pageSize.GetWidth() - 40, 15);
             var layoutCanvas = new iText.Layout.Canvas(pdfCanvas, layoutRectangle);
-            var pgNumText = new Paragraph(HeaderPrefix + " " + headerBody).AddStyle(StyleBase).SetTextAlignment(TextAlignment.LEFT);
-            layoutCanvas.Add(pgNumText);
+            var headerText = new Paragraph(HeaderPrefix + " " + headerBody).AddStyle(StyleBase).SetTextAlignment(TextAlignment.LEFT);
+            layoutCanvas.Add(headerText);
         }
 
         protected static iText.Kernel.Pdf.PdfOutline MakeBookmarkOnCurrentPage(string title, Document document, iText.Kernel.Pdf.PdfOutline pdfOutline = null)

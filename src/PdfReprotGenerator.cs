@@ -225,8 +225,8 @@ namespace DrateZa
         public static byte[] GetResourceFile(string resName)
         {
             var assembly = Assembly.GetExecutingAssembly();
-            var localOrder = Path.Combine(Path.GetDirectoryName(assembly.Location), "Resources", resName);
-            if (File.Exists(localOrder)) return File.ReadAllBytes(localOrder);
+            var localPath = Path.Combine(Path.GetDirectoryName(assembly.Location), "Resources", resName);
+            if (File.Exists(localPath)) return File.ReadAllBytes(localPath);
 
             var rscName = "DrateZa.Resources." + resName;
             using var stream = assembly.GetManifestResourceStream(rscName);

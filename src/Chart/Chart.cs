@@ -147,15 +147,15 @@ namespace DrateZa.Chart
 
             var j = 0;
             var n = 5;
-            foreach (var serie in HeaderModes)
+            foreach (var mode in HeaderModes)
             {
                 var yy = y - (rectHeight + textSpace) * (j % n);
                 // Each column of mode entries is 80 points wide.
                 var xx = x + 80.0f * (j / n);
-                canvas.SetFillColor(serie.Color)
+                canvas.SetFillColor(mode.Color)
                     .Rectangle(xx, yy, rectWidth, rectHeight).FillStroke()
                     .BeginText().MoveText(xx + rectWidth + textSpace, yy + d)
-                    .SetFillColor(colorHeaderText).ShowText(serie.Text).EndText();
+                    .SetFillColor(colorHeaderText).ShowText(mode.Text).EndText();
                 j++;
             }
 
