@@ -46,13 +46,13 @@ namespace DrateZa
                 return;
             }
             var canvasSize = document.GetPdfDocument().GetDefaultPageSize().GetWidth();
-            var columnTime = 60;
             var columnDate = 60;
-            var columnMessage = 100;
+            var columnTime = 60;
+            var columnUser = 100;
             // The remaining page width goes to this column after the three fixed 60/60/100pt
             // columns.
-            var columnUser = canvasSize - columnMessage - columnDate - columnTime;
-            tableColumnWidths = new float[] { columnTime, columnDate, columnUser, columnMessage };
+            var columnMessage = canvasSize - columnUser - columnTime - columnDate;
+            tableColumnWidths = new float[] { columnDate, columnTime, columnMessage, columnUser };
             var outline = MakeBookmarkOnCurrentPage("Сообщения", document, document.GetPdfDocument().GetOutlines(false));
             var lastOutlineDay = Begin.AddDays(-1);
             for (int skip = 0; skip < totalCount; skip += MessagesPerPage)
