@@ -43,7 +43,7 @@ namespace DrateZa
         /// Time covered by one page. For example, a 1-minute Step with 60 TimeStepsPerPage gives
         /// one hour per page.
         /// </summary>
-        private TimeSpan TimePerPage => Step * (double)TimeStepsPerPage;
+        private TimeSpan TimePerPage => Step * TimeStepsPerPage;
 
         public ChartPagesCreator(IReportDataSource dataSource) : base()
         {

@@ -53,9 +53,7 @@ namespace DrateZa.Chart
 
             DrawScale(canvas, rectangle, min, max);
 
-            var drawRect = rectangle;
-
-            Grid?.Draw(canvas, drawRect);
+            Grid?.Draw(canvas, rectangle);
 
             foreach (var serie in Series)
             {
@@ -64,7 +62,7 @@ namespace DrateZa.Chart
                 serie.StepsCount = Grid!.VCount;
                 serie.MinValue = min;
                 serie.MaxValue = max;
-                serie.Draw(canvas, drawRect, begin, step, data);
+                serie.Draw(canvas, rectangle, begin, step, data);
             }
         }
 
